@@ -26,9 +26,9 @@ internal static Progress.State perAppDomainInitState;
 [FixedAddressValueType]
 internal static uint __exit_list_size_app_domain;
 [FixedAddressValueType]
-internal static unsafe delegate*<void>* __onexitbegin_app_domain;
+internal static unsafe void** __onexitbegin_app_domain;
 [FixedAddressValueType]
-internal static unsafe delegate*<void>* __onexitend_app_domain;
+internal static unsafe void** __onexitend_app_domain;
 [FixedAddressValueType]
 internal static unsafe void* lockHandle;
 [FixedAddressValueType]
@@ -43,215 +43,215 @@ public static extern unsafe void* DecodePointer([In] void* Ptr);
 [SecurityCritical]
 [ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
 public static extern unsafe void* EncodePointer([In] void* Ptr);
-[DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true)]
+[DllImport("MSVCP100.dll", CallingConvention = CallingConvention.ThisCall, EntryPoint = "LocaleIdConstruct", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true)]
 [MethodImpl(MethodImplOptions.Unmanaged)]
 [SuppressUnmanagedCodeSecurity]
 internal static extern unsafe std.locale.id* LocaleIdConstruct(std.locale.id* p0, uint p1);
-[DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true)]
+[DllImport("MSVCP100.dll", CallingConvention = CallingConvention.Cdecl, EntryPoint = "ThrowBadAlloc", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true)]
 [SuppressUnmanagedCodeSecurity]
 [MethodImpl(MethodImplOptions.Unmanaged)]
 internal static extern void ThrowBadAlloc();
-[DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true)]
+[DllImport("MSVCP100.dll", CallingConvention = CallingConvention.Cdecl, EntryPoint = "ThrowLengthError", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true)]
 [MethodImpl(MethodImplOptions.Unmanaged)]
 [SuppressUnmanagedCodeSecurity]
 internal static extern unsafe void ThrowLengthError(sbyte* p0);
-[DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true)]
+[DllImport("Views.dll", CallingConvention = CallingConvention.Cdecl, EntryPoint = "Get_ViewsChainManager", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true)]
 [MethodImpl(MethodImplOptions.Unmanaged)]
 [SuppressUnmanagedCodeSecurity]
 internal static extern unsafe IViewsChainManager* Get_ViewsChainManager();
-[DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true)]
+[DllImport("Views.dll", CallingConvention = CallingConvention.Cdecl, EntryPoint = "Get_ViewsRealtime", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true)]
 [MethodImpl(MethodImplOptions.Unmanaged)]
 [SuppressUnmanagedCodeSecurity]
 internal static extern unsafe IViewsRealtime* Get_ViewsRealtime(int p0);
-[DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true)]
+[DllImport("MSVCP100.dll", CallingConvention = CallingConvention.Cdecl, EntryPoint = "ThrowOutOfRange", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true)]
 [SuppressUnmanagedCodeSecurity]
 [MethodImpl(MethodImplOptions.Unmanaged)]
 internal static extern unsafe void ThrowOutOfRange(sbyte* p0);
-[DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true)]
+[DllImport("Views.dll", CallingConvention = CallingConvention.Cdecl, EntryPoint = "GetStatusText", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true)]
 [SuppressUnmanagedCodeSecurity]
 [MethodImpl(MethodImplOptions.Unmanaged)]
 internal static extern unsafe sbyte* GetStatusText(int p0);
-[DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true)]
+[DllImport("Views.dll", CallingConvention = CallingConvention.Cdecl, EntryPoint = "GetErrorText", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true)]
 [MethodImpl(MethodImplOptions.Unmanaged)]
 [SuppressUnmanagedCodeSecurity]
 internal static extern unsafe sbyte* GetErrorText(int p0);
-[DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true)]
+[DllImport("MSVCR100.dll", CallingConvention = CallingConvention.Cdecl, EntryPoint = "new", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true)]
 [MethodImpl(MethodImplOptions.Unmanaged)]
 [SuppressUnmanagedCodeSecurity]
 internal static extern unsafe void* @new(uint p0);
-[DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true)]
+[DllImport("MSVCR100.dll", CallingConvention = CallingConvention.Cdecl, EntryPoint = "__CxxUnregisterExceptionObject", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true)]
 [MethodImpl(MethodImplOptions.Unmanaged)]
 [SuppressUnmanagedCodeSecurity]
 internal static extern unsafe void __CxxUnregisterExceptionObject(void* p0, int p1);
-[DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true)]
+[DllImport("MSVCR100.dll", CallingConvention = CallingConvention.Cdecl, EntryPoint = "__CxxQueryExceptionSize", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true)]
 [SuppressUnmanagedCodeSecurity]
 [MethodImpl(MethodImplOptions.Unmanaged)]
 internal static extern int __CxxQueryExceptionSize();
-[DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true)]
+[DllImport("MSVCR100.dll", CallingConvention = CallingConvention.Cdecl, EntryPoint = "__CxxDetectRethrow", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true)]
 [SuppressUnmanagedCodeSecurity]
 [MethodImpl(MethodImplOptions.Unmanaged)]
 internal static extern unsafe int __CxxDetectRethrow(void* p0);
-[DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true)]
+[DllImport("MSVCR100.dll", CallingConvention = CallingConvention.Cdecl, EntryPoint = "__CxxRegisterExceptionObject", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true)]
 [MethodImpl(MethodImplOptions.Unmanaged)]
 [SuppressUnmanagedCodeSecurity]
 internal static extern unsafe int __CxxRegisterExceptionObject(void* p0, void* p1);
-[DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true)]
+[DllImport("MSVCR100.dll", CallingConvention = CallingConvention.Cdecl, EntryPoint = "__CxxExceptionFilter", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true)]
 [SuppressUnmanagedCodeSecurity]
 [MethodImpl(MethodImplOptions.Unmanaged)]
 internal static extern unsafe int __CxxExceptionFilter(void* p0, void* p1, int p2, void* p3);
-[DllImport("", CallingConvention = CallingConvention.StdCall, EntryPoint = "", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true)]
+[DllImport("MSVCR100.dll", CallingConvention = CallingConvention.StdCall, EntryPoint = "_CxxThrowException", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true)]
 [MethodImpl(MethodImplOptions.Unmanaged)]
 [SuppressUnmanagedCodeSecurity]
 internal static extern unsafe void _CxxThrowException(void* p0, _s__ThrowInfo* p1);
-[DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true)]
+[DllImport("MSVCR100.dll", CallingConvention = CallingConvention.Cdecl, EntryPoint = "FreeNative", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true)]
 [MethodImpl(MethodImplOptions.Unmanaged)]
 [SuppressUnmanagedCodeSecurity]
 internal static extern unsafe void FreeNative(void* p0);
-[DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true)]
+[DllImport("MSVCR100.dll", CallingConvention = CallingConvention.Cdecl, EntryPoint = "delete", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true)]
 [MethodImpl(MethodImplOptions.Unmanaged)]
 [SuppressUnmanagedCodeSecurity]
 internal static extern unsafe void delete(void* p0);
-[DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true)]
+[DllImport("MSVCR100.dll", CallingConvention = CallingConvention.Cdecl, EntryPoint = "memmove", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true)]
 [SuppressUnmanagedCodeSecurity]
 [MethodImpl(MethodImplOptions.Unmanaged)]
 internal static extern unsafe void* memmove(void* p0, void* p1, uint p2);
-[DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true)]
+[DllImport("MSVCP100.dll", CallingConvention = CallingConvention.ThisCall, EntryPoint = "OrphanAll", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true)]
 [SuppressUnmanagedCodeSecurity]
 [MethodImpl(MethodImplOptions.Unmanaged)]
 internal static extern unsafe void OrphanAll(std._Container_base0* p0);
 [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 [SuppressUnmanagedCodeSecurity]
 internal static extern unsafe void* @new(uint p0, std.nothrow_t* p1);
-[DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true)]
+[DllImport("KARL.dll", CallingConvention = CallingConvention.ThisCall, EntryPoint = "TimeGetHours", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true)]
 [SuppressUnmanagedCodeSecurity]
 [MethodImpl(MethodImplOptions.Unmanaged)]
 internal static extern unsafe int TimeGetHours(KARL_Time* p0);
-[DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true)]
+[DllImport("KARL.dll", CallingConvention = CallingConvention.ThisCall, EntryPoint = "TimeGetMinutes", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true)]
 [MethodImpl(MethodImplOptions.Unmanaged)]
 [SuppressUnmanagedCodeSecurity]
 internal static extern unsafe int TimeGetMinutes(KARL_Time* p0);
-[DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true)]
+[DllImport("KARL.dll", CallingConvention = CallingConvention.ThisCall, EntryPoint = "TimeGetSeconds", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true)]
 [MethodImpl(MethodImplOptions.Unmanaged)]
 [SuppressUnmanagedCodeSecurity]
 internal static extern unsafe int TimeGetSeconds(KARL_Time* p0);
-[DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true)]
+[DllImport("KARL.dll", CallingConvention = CallingConvention.ThisCall, EntryPoint = "TimeIsBlank", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true)]
 [SuppressUnmanagedCodeSecurity]
 [MethodImpl(MethodImplOptions.Unmanaged)]
 [return: MarshalAs(UnmanagedType.U1)]
 internal static extern unsafe bool TimeIsBlank(KARL_Time* p0);
-[DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true)]
+[DllImport("KARL.dll", CallingConvention = CallingConvention.ThisCall, EntryPoint = "DateGetYear", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true)]
 [SuppressUnmanagedCodeSecurity]
 [MethodImpl(MethodImplOptions.Unmanaged)]
 internal static extern unsafe int DateGetYear(KARL_Date* p0);
-[DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true)]
+[DllImport("KARL.dll", CallingConvention = CallingConvention.ThisCall, EntryPoint = "DateGetMonth", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true)]
 [SuppressUnmanagedCodeSecurity]
 [MethodImpl(MethodImplOptions.Unmanaged)]
 internal static extern unsafe int DateGetMonth(KARL_Date* p0);
-[DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true)]
+[DllImport("KARL.dll", CallingConvention = CallingConvention.ThisCall, EntryPoint = "DateGetDay", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true)]
 [MethodImpl(MethodImplOptions.Unmanaged)]
 [SuppressUnmanagedCodeSecurity]
 internal static extern unsafe int DateGetDay(KARL_Date* p0);
-[DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true)]
+[DllImport("KARL.dll", CallingConvention = CallingConvention.ThisCall, EntryPoint = "DateIsBlank", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true)]
 [MethodImpl(MethodImplOptions.Unmanaged)]
 [SuppressUnmanagedCodeSecurity]
 [return: MarshalAs(UnmanagedType.U1)]
 internal static extern unsafe bool DateIsBlank(KARL_Date* p0);
-[DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true)]
+[DllImport("KARL.dll", CallingConvention = CallingConvention.ThisCall, EntryPoint = "IntGetValue", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true)]
 [MethodImpl(MethodImplOptions.Unmanaged)]
 [SuppressUnmanagedCodeSecurity]
 internal static extern unsafe long IntGetValue(KARL_Int* p0);
-[DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true)]
+[DllImport("KARL.dll", CallingConvention = CallingConvention.ThisCall, EntryPoint = "IntIsBlank", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true)]
 [MethodImpl(MethodImplOptions.Unmanaged)]
 [SuppressUnmanagedCodeSecurity]
 [return: MarshalAs(UnmanagedType.U1)]
 internal static extern unsafe bool IntIsBlank(KARL_Int* p0);
-[DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true)]
+[DllImport("KARL.dll", CallingConvention = CallingConvention.ThisCall, EntryPoint = "PriceGetValue", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true)]
 [MethodImpl(MethodImplOptions.Unmanaged)]
 [SuppressUnmanagedCodeSecurity]
 internal static extern unsafe double PriceGetValue(KARL_Price* p0);
-[DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true)]
+[DllImport("KARL.dll", CallingConvention = CallingConvention.ThisCall, EntryPoint = "PriceIsBlank", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true)]
 [SuppressUnmanagedCodeSecurity]
 [MethodImpl(MethodImplOptions.Unmanaged)]
 [return: MarshalAs(UnmanagedType.U1)]
 internal static extern unsafe bool PriceIsBlank(KARL_Price* p0);
-[DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true)]
+[DllImport("KARL.dll", CallingConvention = CallingConvention.Cdecl, EntryPoint = "ValueToEnum", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true)]
 [MethodImpl(MethodImplOptions.Unmanaged)]
 [SuppressUnmanagedCodeSecurity]
 [return: MarshalAs(UnmanagedType.U1)]
 internal static extern unsafe bool ValueToEnum(KARL_Value* p0, KARL_Enum* p1);
-[DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true)]
+[DllImport("KARL.dll", CallingConvention = CallingConvention.Cdecl, EntryPoint = "ValueToText", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true)]
 [MethodImpl(MethodImplOptions.Unmanaged)]
 [SuppressUnmanagedCodeSecurity]
 [return: MarshalAs(UnmanagedType.U1)]
 internal static extern unsafe bool ValueToText(KARL_Value* p0, KARL_charlen_t* p1);
-[DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true)]
+[DllImport("KARL.dll", CallingConvention = CallingConvention.Cdecl, EntryPoint = "ValueToTime", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true)]
 [MethodImpl(MethodImplOptions.Unmanaged)]
 [SuppressUnmanagedCodeSecurity]
 [return: MarshalAs(UnmanagedType.U1)]
 internal static extern unsafe bool ValueToTime(KARL_Value* p0, KARL_Time* p1);
-[DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true)]
+[DllImport("KARL.dll", CallingConvention = CallingConvention.Cdecl, EntryPoint = "ValueToDate", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true)]
 [MethodImpl(MethodImplOptions.Unmanaged)]
 [SuppressUnmanagedCodeSecurity]
 [return: MarshalAs(UnmanagedType.U1)]
 internal static extern unsafe bool ValueToDate(KARL_Value* p0, KARL_Date* p1);
-[DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true)]
+[DllImport("KARL.dll", CallingConvention = CallingConvention.Cdecl, EntryPoint = "ValueToInt", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true)]
 [SuppressUnmanagedCodeSecurity]
 [MethodImpl(MethodImplOptions.Unmanaged)]
 [return: MarshalAs(UnmanagedType.U1)]
 internal static extern unsafe bool ValueToInt(KARL_Value* p0, KARL_Int* p1);
-[DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true)]
+[DllImport("KARL.dll", CallingConvention = CallingConvention.Cdecl, EntryPoint = "ValueToPrice", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true)]
 [MethodImpl(MethodImplOptions.Unmanaged)]
 [SuppressUnmanagedCodeSecurity]
 [return: MarshalAs(UnmanagedType.U1)]
 internal static extern unsafe bool ValueToPrice(KARL_Value* p0, KARL_Price* p1);
-[DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true)]
+[DllImport("KARL.dll", CallingConvention = CallingConvention.ThisCall, EntryPoint = "ValueDestruct", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true)]
 [SuppressUnmanagedCodeSecurity]
 [MethodImpl(MethodImplOptions.Unmanaged)]
 internal static extern unsafe void ValueDestruct(KARL_Value* p0);
-[DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true)]
+[DllImport("KARL.dll", CallingConvention = CallingConvention.ThisCall, EntryPoint = "ValueAssign", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true)]
 [MethodImpl(MethodImplOptions.Unmanaged)]
 [SuppressUnmanagedCodeSecurity]
 internal static extern unsafe KARL_Value* ValueAssign(KARL_Value* p0, KARL_Value* p1);
-[DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true)]
+[DllImport("KARL.dll", CallingConvention = CallingConvention.Cdecl, EntryPoint = "ValueSetText", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true)]
 [MethodImpl(MethodImplOptions.Unmanaged)]
 [SuppressUnmanagedCodeSecurity]
 internal static extern unsafe void ValueSetText(KARL_Value* p0, sbyte* p1);
-[DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true)]
+[DllImport("KARL.dll", CallingConvention = CallingConvention.Cdecl, EntryPoint = "ValueToChars", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true)]
 [SuppressUnmanagedCodeSecurity]
 [MethodImpl(MethodImplOptions.Unmanaged)]
 [return: MarshalAs(UnmanagedType.U1)]
 internal static extern unsafe bool ValueToChars(KARL_Value* p0, sbyte** p1);
-[DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true)]
+[DllImport("KARL.dll", CallingConvention = CallingConvention.ThisCall, EntryPoint = "ValueClear", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true)]
 [MethodImpl(MethodImplOptions.Unmanaged)]
 [SuppressUnmanagedCodeSecurity]
 internal static extern unsafe void ValueClear(KARL_Value* p0);
-[DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true)]
+[DllImport("KARL.dll", CallingConvention = CallingConvention.ThisCall, EntryPoint = "ValueConstruct", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true)]
 [MethodImpl(MethodImplOptions.Unmanaged)]
 [SuppressUnmanagedCodeSecurity]
 internal static extern unsafe KARL_Value* ValueConstruct(KARL_Value* p0);
 [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 [SuppressUnmanagedCodeSecurity]
 internal static extern unsafe void* _getFiberPtrId();
-[DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true)]
+[DllImport("MSVCR100.dll", CallingConvention = CallingConvention.Cdecl, EntryPoint = "_amsg_exit", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true)]
 [MethodImpl(MethodImplOptions.Unmanaged)]
 [SuppressUnmanagedCodeSecurity]
 internal static extern void _amsg_exit(int p0);
 [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 [SuppressUnmanagedCodeSecurity]
 internal static extern void __security_init_cookie();
-[DllImport("", CallingConvention = CallingConvention.StdCall, EntryPoint = "", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true)]
+[DllImport("KERNEL32.dll", CallingConvention = CallingConvention.StdCall, EntryPoint = "Sleep", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true)]
 [SuppressUnmanagedCodeSecurity]
 [MethodImpl(MethodImplOptions.Unmanaged)]
 internal static extern void Sleep(uint p0);
-[DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true)]
+[DllImport("MSVCR100.dll", CallingConvention = CallingConvention.Cdecl, EntryPoint = "_cexit", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true)]
 [MethodImpl(MethodImplOptions.Unmanaged)]
 [SuppressUnmanagedCodeSecurity]
 internal static extern void _cexit();
-[DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true)]
+[DllImport("MSVCR100.dll", CallingConvention = CallingConvention.Cdecl, EntryPoint = "__FrameUnwindFilter", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true)]
 [MethodImpl(MethodImplOptions.Unmanaged)]
 [SuppressUnmanagedCodeSecurity]
 internal static extern unsafe int __FrameUnwindFilter(_EXCEPTION_POINTERS* p0);
-[DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true)]
+[DllImport("MSVCR100.dll", CallingConvention = CallingConvention.Cdecl, EntryPoint = "terminate", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true)]
 [SuppressUnmanagedCodeSecurity]
 [MethodImpl(MethodImplOptions.Unmanaged)]
 internal static extern void terminate();
@@ -1175,7 +1175,7 @@ internal static void TerminateLock() {
     RemoveLockReference();
 }
 [SecurityCritical]
-internal static unsafe int _atexit_helper(delegate*<void> func, uint* __pexit_list_size, delegate*<void>** __ponexitend_e, delegate*<void>** __ponexitbegin_e) {
+internal static unsafe int _atexit_helper(delegate*<void> func, uint* __pexit_list_size, void*** __ponexitend_e, void*** __ponexitbegin_e) {
 	delegate*<void> registered = null;
 	if (func == null) {
 		return -1;
@@ -1183,8 +1183,8 @@ internal static unsafe int _atexit_helper(delegate*<void> func, uint* __pexit_li
 	if (TryEnterLock()) {
 		try {
 			try {
-				delegate*<void>* begin = (delegate*<void>*)DecodePointer((void*)*__ponexitbegin_e);
-				delegate*<void>* end = (delegate*<void>*)DecodePointer((void*)*__ponexitend_e);
+				void** begin = (void**)DecodePointer((void*)*__ponexitbegin_e);
+				void** end = (void**)DecodePointer((void*)*__ponexitend_e);
 				int usedBytes = (int)((nint)end - (nint)begin);
 				if (*__pexit_list_size - 1u < (uint)usedBytes >> 2) {
 					try {
@@ -1196,8 +1196,8 @@ internal static unsafe int _atexit_helper(delegate*<void> func, uint* __pexit_li
 							growth = 2048u;
 						}
 						IntPtr reallocated = Marshal.ReAllocHGlobal(new IntPtr(begin), new IntPtr((int)(currentBytes + growth)));
-						end = (delegate*<void>*)((nint)reallocated.ToPointer() + usedBytes);
-						begin = (delegate*<void>*)reallocated.ToPointer();
+						end = (void**)((nint)reallocated.ToPointer() + usedBytes);
+						begin = (void**)reallocated.ToPointer();
 						uint size = *__pexit_list_size;
 						uint increase;
 						if (512u < size) {
@@ -1208,16 +1208,16 @@ internal static unsafe int _atexit_helper(delegate*<void> func, uint* __pexit_li
 						*__pexit_list_size = size + increase;
 					} catch (OutOfMemoryException) {
 						IntPtr reallocated = Marshal.ReAllocHGlobal(new IntPtr(begin), new IntPtr((int)(*__pexit_list_size * 4u + 8u)));
-						end = (delegate*<void>*)((nint)reallocated.ToPointer() - (nint)begin + (nint)end);
-						begin = (delegate*<void>*)reallocated.ToPointer();
+						end = (void**)((nint)reallocated.ToPointer() - (nint)begin + (nint)end);
+						begin = (void**)reallocated.ToPointer();
 						*__pexit_list_size += 4u;
 					}
 				}
 				*end = func;
 				end++;
 				registered = func;
-				*__ponexitbegin_e = (delegate*<void>*)EncodePointer((void*)begin);
-				*__ponexitend_e = (delegate*<void>*)EncodePointer((void*)end);
+				*__ponexitbegin_e = (void**)EncodePointer((void*)begin);
+				*__ponexitend_e = (void**)EncodePointer((void*)end);
 			} catch (OutOfMemoryException) {
 			}
 		} finally {
@@ -1235,7 +1235,7 @@ internal static unsafe int _initatexit_m() {
 	int result = 0;
 	if (InitializeLock()) {
 		IntPtr buffer = Marshal.AllocHGlobal(128);
-		il = (delegate*<void>*)EncodePointer(buffer.ToPointer());
+		il = (void**)EncodePointer(buffer.ToPointer());
 		im = il;
 		ik = 32u;
 		result = 1;
@@ -1247,7 +1247,7 @@ internal static unsafe int _initatexit_m() {
 internal static unsafe int _initatexit_app_domain() {
 	if (InitializeLock()) {
 		IntPtr buffer = Marshal.AllocHGlobal(128);
-		__onexitbegin_app_domain = (delegate*<void>*)EncodePointer(buffer.ToPointer());
+		__onexitbegin_app_domain = (void**)EncodePointer(buffer.ToPointer());
 		__onexitend_app_domain = __onexitbegin_app_domain;
 		__exit_list_size_app_domain = 32u;
 	}
