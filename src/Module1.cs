@@ -202,13 +202,13 @@ internal static unsafe void pk(std.SortingElementVector* vector, uint _Count) {
 			newCapacity = size + _Count;
 		}
 		SortAndFilter.SortingElement** block = (SortAndFilter.SortingElement**)Allocate(newCapacity * 4u);
-		MoveSortingElements(first, first + size, block, null, null, default);
+		MoveSortingElements(first, (SortAndFilter.SortingElement**)((nint)first + size * 4), block, null, null, default);
 		if (first != null) {
 			delete((void*)first);
 		}
 		*(int*)vector = (int)block;
-		*(int*)((nint)vector + 4) = (int)(block + size);
-		*(int*)((nint)vector + 8) = (int)(block + newCapacity);
+		*(int*)((nint)vector + 4) = (int)block + (int)size * 4;
+		*(int*)((nint)vector + 8) = (int)block + (int)newCapacity * 4;
 	}
 }
 [return: MarshalAs(UnmanagedType.U1)]
