@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using System.Security;
 using CrtImplementationDetails;
@@ -16,6 +17,7 @@ internal static unsafe void** il;
 internal static unsafe void** im;
 internal static uint ik;
 [DllImport("RealtimeHost.dll", CallingConvention = CallingConvention.Cdecl, EntryPoint = "ms", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true)]
+[MethodImpl(MethodImplOptions.Unmanaged)]
 [SuppressUnmanagedCodeSecurity]
 internal static extern unsafe void ms(uint session, IDSStringListAccessor* pListRICs);
 static unsafe Module1() {
