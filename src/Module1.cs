@@ -95,23 +95,23 @@ internal static int CompareLengths(int prefixOrder, uint length, uint count) {
 	}
 	return length < count ? -1 : length == count ? 0 : 1;
 }
-internal static unsafe void jx(std.NarrowString* str, bool _Built, uint _Newsize) {
+internal static unsafe void NarrowStringTidy(std.NarrowString* str, bool _Built, uint _Newsize) {
 	StringTidy(str, _Built, _Newsize, 1u);
 }
-internal static unsafe void jz(std.WideString* str, bool _Built, uint _Newsize) {
+internal static unsafe void WideStringTidy(std.WideString* str, bool _Built, uint _Newsize) {
 	StringTidy(str, _Built, _Newsize, 2u);
 }
-internal static unsafe void jw(std.NarrowString* str, sbyte* _Ptr, uint _Count) {
+internal static unsafe void NarrowStringAssign(std.NarrowString* str, sbyte* _Ptr, uint _Count) {
 	StringAssign(str, _Ptr, _Count, 1u);
 }
-internal static unsafe void jy(std.WideString* str, char* _Ptr, uint _Count) {
+internal static unsafe void WideStringAssign(std.WideString* str, char* _Ptr, uint _Count) {
 	StringAssign(str, _Ptr, _Count, 2u);
 }
-internal static unsafe void jy(std.WideString* str, std.WideString* _Right, uint _Roff, uint _Count) {
+internal static unsafe void WideStringAssign(std.WideString* str, std.WideString* _Right, uint _Roff, uint _Count) {
 	uint available = (uint)*(int*)((nint)_Right + 16) - _Roff;
-	jy(str, (char*)StringBuffer(_Right, 2u) + _Roff, available < _Count ? available : _Count);
+	WideStringAssign(str, (char*)StringBuffer(_Right, 2u) + _Roff, available < _Count ? available : _Count);
 }
-internal static unsafe int nb(std.NarrowString* str, uint _Off, uint _N0, sbyte* _Ptr, uint _Count) {
+internal static unsafe int NarrowStringCompare(std.NarrowString* str, uint _Off, uint _N0, sbyte* _Ptr, uint _Count) {
 	uint available = (uint)*(int*)((nint)str + 16) - _Off;
 	uint length = available < _N0 ? available : _N0;
 	byte* text = StringBuffer(str, 1u) + _Off;
@@ -123,7 +123,7 @@ internal static unsafe int nb(std.NarrowString* str, uint _Off, uint _N0, sbyte*
 	}
 	return CompareLengths(0, length, _Count);
 }
-internal static unsafe int ne(std.WideString* str, uint _Off, uint _N0, char* _Ptr, uint _Count) {
+internal static unsafe int WideStringCompare(std.WideString* str, uint _Off, uint _N0, char* _Ptr, uint _Count) {
 	uint available = (uint)*(int*)((nint)str + 16) - _Off;
 	uint length = available < _N0 ? available : _N0;
 	char* text = (char*)StringBuffer(str, 2u) + _Off;

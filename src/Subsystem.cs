@@ -284,13 +284,13 @@ internal static unsafe void StringToStlWString(string s, std.WideString* os) {
 		} while (*end != '\0');
 		length = (uint)(end - text);
 	}
-	jy(os, text, length);
+	WideStringAssign(os, text, length);
 	Marshal.FreeHGlobal(new IntPtr(text));
 }
 internal static unsafe std.NarrowString* NarrowStringConstruct(std.NarrowString* str, sbyte* _Ptr) {
     *(int*)((nint)str + 16) = 0;
 	*(int*)((nint)str + 20) = 0;
-	jx(str, false, 0u);
+	NarrowStringTidy(str, false, 0u);
 	uint length;
 	if (*_Ptr == 0) {
 		length = 0u;
@@ -301,14 +301,14 @@ internal static unsafe std.NarrowString* NarrowStringConstruct(std.NarrowString*
 		} while (*end != 0);
 		length = (uint)(end - _Ptr);
 	}
-	jw(str, _Ptr, length);
+	NarrowStringAssign(str, _Ptr, length);
 	return str;
 }
 internal static unsafe void NarrowStringDestruct(std.NarrowString* str) {
-    jx(str, true, 0u);
+    NarrowStringTidy(str, true, 0u);
 }
 internal static unsafe void WideStringDestruct(std.WideString* str) {
-    jz(str, true, 0u);
+    WideStringTidy(str, true, 0u);
 }
 internal static unsafe std.ElementList* ElementListConstruct(std.ElementList* list) {
     *(int*)list = 0;
@@ -343,8 +343,8 @@ internal static unsafe void WideStringAllocatorConstruct(std.WideStringAllocator
 		if (_Ptr != null) {
 			*(int*)((nint)_Ptr + 16) = 0;
 			*(int*)((nint)_Ptr + 20) = 0;
-			jz(_Ptr, false, 0u);
-			jy(_Ptr, source, 0u, uint.MaxValue);
+			WideStringTidy(_Ptr, false, 0u);
+			WideStringAssign(_Ptr, source, 0u, uint.MaxValue);
 		}
 		constructed = true;
 	} finally {
@@ -417,12 +417,12 @@ internal static unsafe int NarrowStringCompare(std.NarrowString* str, std.Narrow
 	} else {
 		text = (sbyte*)_Right;
 	}
-	return nb(str, 0u, (uint)*(int*)((nint)str + 16), text, length);
+	return NarrowStringCompare(str, 0u, (uint)*(int*)((nint)str + 16), text, length);
 }
 internal static unsafe std.WideString* WideStringConstruct(std.WideString* str, char* _Ptr) {
     *(int*)((nint)str + 16) = 0;
 	*(int*)((nint)str + 20) = 0;
-	jz(str, false, 0u);
+	WideStringTidy(str, false, 0u);
 	uint length;
 	if (*_Ptr == '\0') {
 		length = 0u;
@@ -433,12 +433,12 @@ internal static unsafe std.WideString* WideStringConstruct(std.WideString* str, 
 		} while (*end != '\0');
 		length = (uint)(end - _Ptr);
 	}
-	jy(str, _Ptr, length);
+	WideStringAssign(str, _Ptr, length);
 	return str;
 }
 internal static unsafe std.WideString* WideStringAssign(std.WideString* str, std.WideString* _Right) {
     if (str != _Right) {
-		jy(str, _Right, 0u, uint.MaxValue);
+		WideStringAssign(str, _Right, 0u, uint.MaxValue);
 	}
 	return str;
 }
@@ -450,7 +450,7 @@ internal static unsafe int WideStringCompare(std.WideString* str, std.WideString
 	} else {
 		text = (char*)_Right;
 	}
-	return ne(str, 0u, (uint)*(int*)((nint)str + 16), text, length);
+	return WideStringCompare(str, 0u, (uint)*(int*)((nint)str + 16), text, length);
 }
 internal static unsafe int WideStringCompare(std.WideString* str, char* _Ptr) {
     uint length;
@@ -463,7 +463,7 @@ internal static unsafe int WideStringCompare(std.WideString* str, char* _Ptr) {
 		} while (*end != '\0');
 		length = (uint)(end - _Ptr);
 	}
-	return ne(str, 0u, (uint)*(int*)((nint)str + 16), _Ptr, length);
+	return WideStringCompare(str, 0u, (uint)*(int*)((nint)str + 16), _Ptr, length);
 }
 internal static unsafe void SortingElementVectorDestruct(std.SortingElementVector* vector) {
     SortingElementVectorTidy(vector);
@@ -798,7 +798,7 @@ internal static unsafe void WideStringSetEraseSubtree(std.WideStringSet* set, st
 	while (*(sbyte*)((nint)node + 13) == 0) {
 		WideStringSetEraseSubtree(set, (std.WideStringSetNode*)*(int*)((nint)node + 8));
 		node = (std.WideStringSetNode*)*(int*)node;
-		jz((std.WideString*)((nint)_Rootnode + 16), true, 0u);
+		WideStringTidy((std.WideString*)((nint)_Rootnode + 16), true, 0u);
 		delete((void*)_Rootnode);
 		_Rootnode = node;
 	}
@@ -818,7 +818,7 @@ internal static unsafe bool WideStringLess(std.WideString* _Left, std.WideString
 	} else {
 		text = (char*)_Right;
 	}
-	return ne(_Left, 0u, (uint)*(int*)((nint)_Left + 16), text, length) < 0;
+	return WideStringCompare(_Left, 0u, (uint)*(int*)((nint)_Left + 16), text, length) < 0;
 }
 internal static unsafe std.PointerSetNode* AllocatePointerSetNodes(uint _Count, std.PointerSetNode* unused) {
     void* memory = null;
@@ -854,7 +854,7 @@ internal static unsafe void PointerSetDestroyNode(std.PointerSet* set, std.Point
     delete((void*)_Newnode);
 }
 internal static unsafe void WideStringSetDestroyNode(std.WideStringSet* set, std.WideStringSetNode* _Newnode) {
-    jz((std.WideString*)((nint)_Newnode + 16), true, 0u);
+    WideStringTidy((std.WideString*)((nint)_Newnode + 16), true, 0u);
 	delete((void*)_Newnode);
 }
 internal static unsafe void OwnedBufferDestruct(std.OwnedBuffer* buffer) {
