@@ -130,7 +130,7 @@ internal static unsafe int WideStringCompare(std.WideString* str, uint _Off, uin
 	return CompareLengths(CompareChars(text, _Ptr, length < _Count ? length : _Count), length, _Count);
 }
 // _Buynode(next, prev) of the list-shaped containers.
-internal static unsafe void* ListBuynode(uint size, void* _Next, void* _Prev) {
+internal static unsafe void* ListBuyNode(uint size, void* _Next, void* _Prev) {
 	void* node = Allocate(size);
 	if (_Next == null && _Prev == null) {
 		_Next = node;
@@ -140,14 +140,14 @@ internal static unsafe void* ListBuynode(uint size, void* _Next, void* _Prev) {
 	*(int*)((nint)node + 4) = (int)_Prev;
 	return node;
 }
-internal static unsafe std.ElementListNode* kj(std.ElementListValue* value, std.ElementListNode* _Next, std.ElementListNode* _Prev) {
-	return (std.ElementListNode*)ListBuynode((uint)sizeof(std.ElementListNode), _Next, _Prev);
+internal static unsafe std.ElementListNode* ElementListBuyNode(std.ElementListValue* value, std.ElementListNode* _Next, std.ElementListNode* _Prev) {
+	return (std.ElementListNode*)ListBuyNode((uint)sizeof(std.ElementListNode), _Next, _Prev);
 }
-internal static unsafe std.FieldListNode* kk(std.FieldListValue* value, std.FieldListNode* _Next, std.FieldListNode* _Prev) {
-	return (std.FieldListNode*)ListBuynode((uint)sizeof(std.FieldListNode), _Next, _Prev);
+internal static unsafe std.FieldListNode* FieldListBuyNode(std.FieldListValue* value, std.FieldListNode* _Next, std.FieldListNode* _Prev) {
+	return (std.FieldListNode*)ListBuyNode((uint)sizeof(std.FieldListNode), _Next, _Prev);
 }
-internal static unsafe std.MapNode* qn(std.MapValue* value, std.MapNode* _Next, std.MapNode* _Prev) {
-	return (std.MapNode*)ListBuynode((uint)sizeof(std.MapNode), _Next, _Prev);
+internal static unsafe std.MapNode* MapBuyNode(std.MapValue* value, std.MapNode* _Next, std.MapNode* _Prev) {
+	return (std.MapNode*)ListBuyNode((uint)sizeof(std.MapNode), _Next, _Prev);
 }
 // A set's head node: links to itself, black, isnil.
 internal static unsafe void* SetHeadNode(void* node) {
@@ -158,10 +158,10 @@ internal static unsafe void* SetHeadNode(void* node) {
 	*(sbyte*)((nint)node + 13) = 1;
 	return node;
 }
-internal static unsafe std.PointerSetNode* qo(std.PointerSetValue* value) {
+internal static unsafe std.PointerSetNode* PointerSetBuyHeadNode(std.PointerSetValue* value) {
 	return (std.PointerSetNode*)SetHeadNode(AllocatePointerSetNodes(1u, null));
 }
-internal static unsafe std.WideStringSetNode* qp(std.WideStringSetValue* value) {
+internal static unsafe std.WideStringSetNode* WideStringSetBuyHeadNode(std.WideStringSetValue* value) {
 	return (std.WideStringSetNode*)SetHeadNode(AllocateWideStringSetNodes(1u, null));
 }
 // Frees a FieldList's nodes and their strings, leaving the head node alone.
@@ -178,14 +178,14 @@ internal static unsafe void FieldListClear(std.FieldList* list) {
 	*(int*)((nint)head + 4) = (int)head;
 	*(int*)((nint)list + 4) = 0;
 }
-internal static unsafe std.FieldList* ox(std.FieldList* list, std.FieldList* _Right) {
+internal static unsafe std.FieldList* FieldListAssign(std.FieldList* list, std.FieldList* _Right) {
 	if (list != _Right) {
 		FieldListClear(list);
 		std.FieldListNode* head = (std.FieldListNode*)*(int*)list;
 		std.FieldListNode* rightHead = (std.FieldListNode*)*(int*)_Right;
 		for (std.FieldListNode* source = (std.FieldListNode*)*(int*)rightHead; source != rightHead; source = (std.FieldListNode*)*(int*)source) {
 			std.FieldListNode* last = (std.FieldListNode*)*(int*)((nint)head + 4);
-			std.FieldListNode* node = kk((std.FieldListValue*)list, head, last);
+			std.FieldListNode* node = FieldListBuyNode((std.FieldListValue*)list, head, last);
 			WideStringAllocatorConstruct(null, (std.WideString*)((nint)node + 8), (std.WideString*)((nint)source + 8));
 			*(int*)last = (int)node;
 			*(int*)((nint)head + 4) = (int)node;
@@ -194,7 +194,7 @@ internal static unsafe std.FieldList* ox(std.FieldList* list, std.FieldList* _Ri
 	}
 	return list;
 }
-internal static unsafe void pk(std.SortingElementVector* vector, uint _Count) {
+internal static unsafe void SortingElementVectorReserve(std.SortingElementVector* vector, uint _Count) {
 	SortAndFilter.SortingElement** first = (SortAndFilter.SortingElement**)*(int*)vector;
 	uint size = (uint)((*(int*)((nint)vector + 4) - (int)first) >> 2);
 	uint capacity = (uint)((*(int*)((nint)vector + 8) - (int)first) >> 2);
@@ -214,7 +214,7 @@ internal static unsafe void pk(std.SortingElementVector* vector, uint _Count) {
 	}
 }
 [return: MarshalAs(UnmanagedType.U1)]
-internal static unsafe bool na(SortAndFilter.SortingElement* pFirst, SortAndFilter.SortingElement* pSecond, bool ascending) {
+internal static unsafe bool SortsBefore(SortAndFilter.SortingElement* pFirst, SortAndFilter.SortingElement* pSecond, bool ascending) {
 	int order = WideStringCompare((std.WideString*)pFirst, (std.WideString*)pSecond);
 	return ascending ? order < 0 : order > 0;
 }

@@ -313,13 +313,13 @@ internal static unsafe void WideStringDestruct(std.WideString* str) {
 internal static unsafe std.ElementList* ElementListConstruct(std.ElementList* list) {
     *(int*)list = 0;
 	*(int*)((nint)list + 4) = 0;
-	*(int*)list = (int)kj((std.ElementListValue*)list, null, null);
+	*(int*)list = (int)ElementListBuyNode((std.ElementListValue*)list, null, null);
 	return list;
 }
 internal static unsafe std.FieldList* FieldListConstruct(std.FieldList* list) {
     *(int*)list = 0;
 	*(int*)((nint)list + 4) = 0;
-	*(int*)list = (int)kk((std.FieldListValue*)list, null, null);
+	*(int*)list = (int)FieldListBuyNode((std.FieldListValue*)list, null, null);
 	return list;
 }
 internal static unsafe void ElementListStorageDestruct(std.ElementListStorage* storage) {
@@ -331,7 +331,7 @@ internal static unsafe void FieldListStorageDestruct(std.FieldListStorage* stora
 internal static unsafe std.ElementListValue* ElementListValueConstruct(std.ElementListValue* value, std.ElementListAllocator* allocator) {
     *(int*)value = 0;
 	*(int*)((nint)value + 4) = 0;
-	*(int*)value = (int)kj(value, null, null);
+	*(int*)value = (int)ElementListBuyNode(value, null, null);
 	return value;
 }
 internal static unsafe void ElementListFreeNode(std.ElementListValue* value, std.ElementListNode* _Pnode) {
@@ -397,17 +397,17 @@ internal static unsafe bool HasSession(RealtimeClient* client) {
     return *(int*)((nint)client + 44) != 0;
 }
 internal static unsafe void SetFieldsPerRic(RealtimeClient* client, std.FieldList* listFieldsPerRic, int nBeginRepetitionIndex, int nRepetitionElements) {
-    ox((std.FieldList*)((nint)client + 64), listFieldsPerRic);
+    FieldListAssign((std.FieldList*)((nint)client + 64), listFieldsPerRic);
 	*(int*)((nint)client + 72) = nBeginRepetitionIndex;
 	*(int*)((nint)client + 76) = nRepetitionElements;
 }
 [return: MarshalAs(UnmanagedType.U1)]
 internal static unsafe bool SortAscending(SortAndFilter.SortingElement* pFirst, SortAndFilter.SortingElement* pSecond) {
-    return na(pFirst, pSecond, true);
+    return SortsBefore(pFirst, pSecond, true);
 }
 [return: MarshalAs(UnmanagedType.U1)]
 internal static unsafe bool SortDescending(SortAndFilter.SortingElement* pFirst, SortAndFilter.SortingElement* pSecond) {
-    return na(pFirst, pSecond, false);
+    return SortsBefore(pFirst, pSecond, false);
 }
 internal static unsafe int NarrowStringCompare(std.NarrowString* str, std.NarrowString* _Right) {
     sbyte* text;
@@ -477,7 +477,7 @@ internal static unsafe void SortingElementVectorPushBack(std.SortingElementVecto
 	if ((nuint)_Val < last && (uint)*(int*)vector <= (nuint)_Val) {
 		nint index = (nint)_Val - *(int*)vector >> 2;
 		if ((int)last == *(int*)((nint)vector + 8)) {
-			pk(vector, 1u);
+			SortingElementVectorReserve(vector, 1u);
 		}
 		SortAndFilter.SortingElement** source = (SortAndFilter.SortingElement**)(index * 4 + *(int*)vector);
 		SortAndFilter.SortingElement** target = (SortAndFilter.SortingElement**)*(int*)((nint)vector + 4);
@@ -495,7 +495,7 @@ internal static unsafe void SortingElementVectorPushBack(std.SortingElementVecto
 		*(int*)((nint)vector + 4) += 4;
 	} else {
 		if ((int)last == *(int*)((nint)vector + 8)) {
-			pk(vector, 1u);
+			SortingElementVectorReserve(vector, 1u);
 		}
 		SortAndFilter.SortingElement** target = (SortAndFilter.SortingElement**)*(int*)((nint)vector + 4);
 		if (target != null) {
@@ -753,7 +753,7 @@ internal static unsafe void SortingElementVectorTidy(std.SortingElementVector* v
 internal static unsafe std.MapStorage* MapStorageConstruct(std.MapStorage* storage, std.MapAllocator* _Al) {
     *(int*)storage = 0;
 	*(int*)((nint)storage + 4) = 0;
-	*(int*)storage = (int)qn((std.MapValue*)storage, null, null);
+	*(int*)storage = (int)MapBuyNode((std.MapValue*)storage, null, null);
 	return storage;
 }
 internal static unsafe void PointerSetFreeNode(std.PointerSetValue* value, std.PointerSetNode* _Pnode) {
@@ -790,7 +790,7 @@ internal static unsafe std.FieldListIterator* FieldListIteratorConstruct(std.Fie
 internal static unsafe std.PointerSetValue* PointerSetValueConstruct(std.PointerSetValue* value, std.PointerSetAllocator* allocator) {
     *(int*)value = 0;
 	*(int*)((nint)value + 4) = 0;
-	*(int*)value = (int)qo(value);
+	*(int*)value = (int)PointerSetBuyHeadNode(value);
 	return value;
 }
 internal static unsafe void WideStringSetEraseSubtree(std.WideStringSet* set, std.WideStringSetNode* _Rootnode) {
@@ -806,7 +806,7 @@ internal static unsafe void WideStringSetEraseSubtree(std.WideStringSet* set, st
 internal static unsafe std.WideStringSetValue* WideStringSetValueConstruct(std.WideStringSetValue* value, std.WideStringSetAllocator* allocator) {
     *(int*)value = 0;
 	*(int*)((nint)value + 4) = 0;
-	*(int*)value = (int)qp(value);
+	*(int*)value = (int)WideStringSetBuyHeadNode(value);
 	return value;
 }
 [return: MarshalAs(UnmanagedType.U1)]

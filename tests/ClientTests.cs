@@ -108,7 +108,7 @@ public unsafe class ClientTests {
 		nint head = *(int*)&fields;
 		foreach (string name in new[] { "BID", "ASK and its long name" }) {
 			nint last = *(int*)(head + 4);
-			nint node = (nint)Module1.kk(null, (std.FieldListNode*)head, (std.FieldListNode*)last);
+			nint node = (nint)Module1.FieldListBuyNode(null, (std.FieldListNode*)head, (std.FieldListNode*)last);
 			Module1.WideStringAllocatorConstruct(null, (std.WideString*)(node + 8), NativeTests.Wide(name));
 			*(int*)last = (int)node;
 			*(int*)(head + 4) = (int)node;
