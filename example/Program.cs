@@ -36,8 +36,8 @@ internal static unsafe class Program {
 		Module1.ForwardRicList(&client, (IDSStringListAccessor*)rics);
 		Module1.RealtimeClientDestruct(&client);
 
-		fixed (uint* size = &Module1.ik)
-		fixed (void*** end = &Module1.im, begin = &Module1.il) {
+		fixed (uint* size = &Module1.__exit_list_size)
+		fixed (void*** end = &Module1.__onexitend_m, begin = &Module1.__onexitbegin_m) {
 			Console.WriteLine($"exit callback registered: {Module1._atexit_helper(&OnProcessExit, size, end, begin)}");
 		}
 	}

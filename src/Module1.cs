@@ -8,14 +8,14 @@ using CyvaVio.Data.DataStreaming;
 internal partial class Module1 {
 internal static uint __native_dllmain_reason = uint.MaxValue;
 internal static __enative_startup_state __native_startup_state;
-internal static bool hy;
-internal static bool hz;
-internal static bool ia;
-internal static int ib;
-internal static bool ig;
-internal static unsafe void** il;
-internal static unsafe void** im;
-internal static uint ik;
+internal static bool processInitialized;
+internal static bool initializationEntered;
+internal static bool nativeInitialized;
+internal static int initializedDomainCount;
+internal static bool nativeInitializedFromConstructor;
+internal static unsafe void** __onexitbegin_m;
+internal static unsafe void** __onexitend_m;
+internal static uint __exit_list_size;
 [DllImport("RealtimeHost.dll", CallingConvention = CallingConvention.Cdecl, EntryPoint = "ms", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true)]
 [MethodImpl(MethodImplOptions.Unmanaged)]
 [SuppressUnmanagedCodeSecurity]
@@ -218,22 +218,22 @@ internal static unsafe bool SortsBefore(SortAndFilter.SortingElement* pFirst, So
 	int order = WideStringCompare((std.WideString*)pFirst, (std.WideString*)pSecond);
 	return ascending ? order < 0 : order > 0;
 }
-// The module has process-wide initialisation: the process exit list that tu() sets up.
+// The module has process-wide initialisation: the process exit list that InitializeProcess() sets up.
 [return: MarshalAs(UnmanagedType.U1)]
-internal static bool tq() {
+internal static bool HasProcessInitialization() {
 	return true;
 }
 // Native initialisers: none in this build.
 [return: MarshalAs(UnmanagedType.U1)]
-internal static bool tr() {
+internal static bool HasNativeInitialization() {
 	return false;
 }
-internal static void tu() {
+internal static void InitializeProcess() {
 	_initatexit_m();
-	hy = true;
+	processInitialized = true;
 }
-internal static unsafe void ui(LanguageSupport* support) {
-	hz = true;
+internal static unsafe void InitializeModule(LanguageSupport* support) {
+	initializationEntered = true;
 	if (NeedsInitialization()) {
 		InitializeDefaultDomain(support);
 	}
@@ -244,8 +244,8 @@ internal static unsafe void ui(LanguageSupport* support) {
 	isModuleInitialized = 1;
 	InitializeUninitializer(support);
 }
-internal static unsafe void ul() {
-	if (hy || ia) {
+internal static unsafe void UninitializeProcess() {
+	if (processInitialized || nativeInitialized) {
 		NativeExitCallback(null);
 	}
 }
@@ -272,18 +272,18 @@ internal static unsafe void _app_exit_callback() {
 	RunExitList(ref __onexitbegin_app_domain, ref __onexitend_app_domain, ref __exit_list_size_app_domain);
 }
 internal static unsafe void _exit_callback() {
-	RunExitList(ref il, ref im, ref ik);
+	RunExitList(ref __onexitbegin_m, ref __onexitend_m, ref __exit_list_size);
 }
-internal static unsafe void uy(object value) {
+internal static unsafe void AllocateLockHandle(object value) {
 	lockHandle = GCHandle.ToIntPtr(GCHandle.Alloc(value)).ToPointer();
 }
-internal static unsafe object uz() {
+internal static unsafe object GetLockObject() {
 	if (lockHandle == null) {
 		return null;
 	}
 	return GCHandle.FromIntPtr(new IntPtr(lockHandle)).Target;
 }
-internal static unsafe void va() {
+internal static unsafe void FreeLockHandle() {
 	if (lockHandle != null) {
 		GCHandle.FromIntPtr(new IntPtr(lockHandle)).Free();
 		lockHandle = null;

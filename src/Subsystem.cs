@@ -948,11 +948,11 @@ internal static unsafe int DoNothing(void* cookie) {
 [SecuritySafeCritical]
 [return: MarshalAs(UnmanagedType.U1)]
 internal static bool NeedsInitialization() {
-	return tq() && !hy || tr() && !ia && __native_startup_state == __enative_startup_state.__uninitialized;
+	return HasProcessInitialization() && !processInitialized || HasNativeInitialization() && !nativeInitialized && __native_startup_state == __enative_startup_state.__uninitialized;
 }
 [return: MarshalAs(UnmanagedType.U1)]
 internal static bool GetInitializationFlag() {
-    return hz;
+    return initializationEntered;
 }
 internal static void ResetModuleInitialized() {
     isModuleInitialized = 0;
@@ -978,7 +978,7 @@ internal static void ResetNativeInitState() {
 [SecurityCritical]
 internal static unsafe void InitializeDefaultDomain(LanguageSupport* support) {
     StringRootSet((GcRootString*)support, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
-	tu();
+	InitializeProcess();
 }
 [SecurityCritical]
 [DebuggerStepThrough]
@@ -993,13 +993,13 @@ internal static void RunAppExitCallbacks() {
 [SecurityCritical]
 internal static unsafe int NativeExitCallback(void* cookie) {
     _exit_callback();
-	hy = false;
-	if (ig) {
+	processInitialized = false;
+	if (nativeInitializedFromConstructor) {
 		_cexit();
 		__native_startup_state = __enative_startup_state.__uninitialized;
-		ig = false;
+		nativeInitializedFromConstructor = false;
 	}
-	ia = false;
+	nativeInitialized = false;
 	return 0;
 }
 [SecurityCritical]
@@ -1007,10 +1007,10 @@ internal static unsafe int NativeExitCallback(void* cookie) {
 [ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
 internal static void DomainUnload(object source, EventArgs arguments) {
     if (isModuleInitialized != 0 && Interlocked.Exchange(ref isUninitialized, 1) == 0) {
-		bool lastDomain = Interlocked.Decrement(ref ib) == 0;
+		bool lastDomain = Interlocked.Decrement(ref initializedDomainCount) == 0;
 		RunAppExitCallbacks();
 		if (lastDomain) {
-			ul();
+			UninitializeProcess();
 		}
 	}
 }
@@ -1019,10 +1019,10 @@ internal static void DomainUnload(object source, EventArgs arguments) {
 [DebuggerStepThrough]
 internal static unsafe void Cleanup(LanguageSupport* support, Exception innerException) {
     try {
-		bool lastDomain = Interlocked.Decrement(ref ib) == 0;
+		bool lastDomain = Interlocked.Decrement(ref initializedDomainCount) == 0;
 		RunAppExitCallbacks();
 		if (lastDomain) {
-			ul();
+			UninitializeProcess();
 		}
 	} catch (Exception nestedException) {
 		ThrowNestedModuleLoadException(innerException, nestedException);
@@ -1050,10 +1050,10 @@ internal static unsafe void LanguageSupportInitialize(LanguageSupport* support) 
 		RuntimeHelpers.PrepareConstrainedRegions();
 		try {
 		} finally {
-			Interlocked.Increment(ref ib);
+			Interlocked.Increment(ref initializedDomainCount);
 			countIncremented = true;
 		}
-		ui(support);
+		InitializeModule(support);
 	} catch (Exception exception) {
 		if (countIncremented) {
 			Cleanup(support, exception);
@@ -1105,13 +1105,13 @@ internal static unsafe ValueType GetLockHandle() {
 [DebuggerStepThrough]
 internal static unsafe void SetLockObject(object value) {
     lockHandle = null;
-	uy(value);
+	AllocateLockHandle(value);
 }
 [SecuritySafeCritical]
 [DebuggerStepThrough]
 [return: MarshalAs(UnmanagedType.U1)]
 internal static bool HasLock() {
-	return uz() != null;
+	return GetLockObject() != null;
 }
 [SecurityCritical]
 [DebuggerStepThrough]
@@ -1127,18 +1127,18 @@ internal static void AddLockReference() {
 internal static void RemoveLockReference() {
     lockRefCount--;
 	if (lockRefCount == 0) {
-		va();
+		FreeLockHandle();
 	}
 }
 [SecurityCritical]
 [DebuggerStepThrough]
 internal static void EnterLock() {
-    Monitor.Enter(uz());
+    Monitor.Enter(GetLockObject());
 }
 [SecurityCritical]
 [DebuggerStepThrough]
 internal static void ExitLock() {
-    Monitor.Exit(uz());
+    Monitor.Exit(GetLockObject());
 }
 [SecurityCritical]
 [DebuggerStepThrough]
@@ -1235,9 +1235,9 @@ internal static unsafe int _initatexit_m() {
 	int result = 0;
 	if (InitializeLock()) {
 		IntPtr buffer = Marshal.AllocHGlobal(128);
-		il = (void**)EncodePointer(buffer.ToPointer());
-		im = il;
-		ik = 32u;
+		__onexitbegin_m = (void**)EncodePointer(buffer.ToPointer());
+		__onexitend_m = __onexitbegin_m;
+		__exit_list_size = 32u;
 		result = 1;
 	}
 	return result;

@@ -37,15 +37,15 @@ public unsafe class ModuleTests {
 	}
 
 	static int ProcessList(delegate*<void> function) {
-		fixed (uint* size = &Module1.ik)
-		fixed (void*** end = &Module1.im, begin = &Module1.il) {
+		fixed (uint* size = &Module1.__exit_list_size)
+		fixed (void*** end = &Module1.__onexitend_m, begin = &Module1.__onexitbegin_m) {
 			return Module1._atexit_helper(function, size, end, begin);
 		}
 	}
 
 	static void StartAndRegister() {
 		int registered = AppDomainList(&AppDomainExit) + ProcessList(&ProcessExit);
-		Result($"{Module1.isModuleInitialized} {Module1.perAppDomainInitState} {Module1.hy} {registered}");
+		Result($"{Module1.isModuleInitialized} {Module1.perAppDomainInitState} {Module1.processInitialized} {registered}");
 	}
 
 	[Fact]
@@ -74,9 +74,9 @@ public unsafe class ModuleTests {
 
 	static void LockLifecycle() {
 		bool entered = Module1.TryEnterLock();
-		bool held = Monitor.IsEntered(Module1.uz());
+		bool held = Monitor.IsEntered(Module1.GetLockObject());
 		bool exited = Module1.TryExitLock();
-		bool handle = ((GCHandle)Module1.GetLockHandle()).Target == Module1.uz();
+		bool handle = ((GCHandle)Module1.GetLockHandle()).Target == Module1.GetLockObject();
 		Module1.TerminateLock();
 		Module1.TerminateLock();
 		Result($"{entered} {held} {exited} {handle} {Module1.TryEnterLock()} {Module1.TryExitLock()} {Module1.GetLockHandle() == null} {Module1.InitializeLock()}");
