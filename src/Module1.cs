@@ -16,10 +16,10 @@ internal static bool nativeInitializedFromConstructor;
 internal static unsafe void** __onexitbegin_m;
 internal static unsafe void** __onexitend_m;
 internal static uint __exit_list_size;
-[DllImport("RealtimeHost.dll", CallingConvention = CallingConvention.Cdecl, EntryPoint = "ms", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true)]
+[DllImport("RealtimeHost.dll", CallingConvention = CallingConvention.Cdecl, EntryPoint = "SendRicList", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true)]
 [MethodImpl(MethodImplOptions.Unmanaged)]
 [SuppressUnmanagedCodeSecurity]
-internal static extern unsafe void ms(uint session, IDSStringListAccessor* pListRICs);
+internal static extern unsafe void SendRicList(uint session, IDSStringListAccessor* pListRICs);
 static unsafe Module1() {
 	LanguageSupport support;
 	LanguageSupportConstruct(&support);

@@ -384,7 +384,7 @@ internal static unsafe void SetChainElementsObserver(RealtimeClient* client, ICh
 internal static unsafe void ForwardRicList(RealtimeClient* client, IDSStringListAccessor* pListRICs) {
     uint session = (uint)*(int*)((nint)client + 44);
 	if (session != 0u) {
-		ms(session, pListRICs);
+		SendRicList(session, pListRICs);
 	}
 }
 internal static unsafe void RaiseChainStatus(RealtimeClient* client, [MarshalAs(UnmanagedType.U1)] bool bIsChain, int nPos, int nStatus) {

@@ -101,7 +101,7 @@ void *DecodePointer(void *pointer) {
 }
 
 /* The realtime host (a server, not rebuilt here): takes the RIC list of a session and says so. */
-void ms(unsigned int session, const void *ric_list) {
+void SendRicList(unsigned int session, const void *ric_list) {
 	printf("session %u: %d RICs\n", session, *(const int *)((const char *)ric_list + 8));
 	fflush(stdout);
 }
