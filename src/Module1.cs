@@ -171,7 +171,7 @@ internal static unsafe void FieldListClear(std.FieldList* list) {
 	while (node != head) {
 		std.FieldListNode* next = (std.FieldListNode*)*(int*)node;
 		WideStringDestruct((std.WideString*)((nint)node + 8));
-		delete((void*)node);
+		delete(node);
 		node = next;
 	}
 	*(int*)head = (int)head;
@@ -206,7 +206,7 @@ internal static unsafe void SortingElementVectorReserve(std.SortingElementVector
 		SortAndFilter.SortingElement** block = (SortAndFilter.SortingElement**)Allocate(newCapacity * 4u);
 		MoveSortingElements(first, (SortAndFilter.SortingElement**)((nint)first + size * 4), block, null, null, default);
 		if (first != null) {
-			delete((void*)first);
+			delete(first);
 		}
 		*(int*)vector = (int)block;
 		*(int*)((nint)vector + 4) = (int)block + (int)size * 4;

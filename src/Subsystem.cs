@@ -937,8 +937,7 @@ internal static void RegisterModuleUninitializer(EventHandler handler) {
 }
 [SecuritySafeCritical]
 internal static unsafe Guid ToGuid(_GUID* guid) {
-    Guid result = new Guid((uint)(*(int*)guid), *(ushort*)((nint)guid + 4), *(ushort*)((nint)guid + 6), *(byte*)((nint)guid + 8), *(byte*)((nint)guid + 9), *(byte*)((nint)guid + 10), *(byte*)((nint)guid + 11), *(byte*)((nint)guid + 12), *(byte*)((nint)guid + 13), *(byte*)((nint)guid + 14), *(byte*)((nint)guid + 15));
-	return result;
+    return new Guid((uint)*(int*)guid, *(ushort*)((nint)guid + 4), *(ushort*)((nint)guid + 6), *(byte*)((nint)guid + 8), *(byte*)((nint)guid + 9), *(byte*)((nint)guid + 10), *(byte*)((nint)guid + 11), *(byte*)((nint)guid + 12), *(byte*)((nint)guid + 13), *(byte*)((nint)guid + 14), *(byte*)((nint)guid + 15));
 }
 [SecuritySafeCritical]
 internal static unsafe int DoNothing(void* cookie) {
@@ -1063,7 +1062,7 @@ internal static unsafe void LanguageSupportInitialize(LanguageSupport* support) 
 		if (countIncremented) {
 			Cleanup(support, null);
 		}
-		ThrowModuleLoadException(StringRootGet((GcRootString*)support), (Exception)null);
+		ThrowModuleLoadException(StringRootGet((GcRootString*)support), null);
 	}
 }
 [SecuritySafeCritical]
@@ -1096,8 +1095,7 @@ internal static unsafe string StringRootGet(GcRootString* root) {
 [DebuggerStepThrough]
 internal static unsafe ValueType GetLockHandle() {
     if (lockHandle != null) {
-		IntPtr pointer = new IntPtr(lockHandle);
-		return (ValueType)GCHandle.FromIntPtr(pointer);
+		return GCHandle.FromIntPtr(new IntPtr(lockHandle));
 	}
 	return null;
 }

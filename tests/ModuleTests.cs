@@ -6,14 +6,14 @@ using System.Threading;
 using CrtImplementationDetails;
 using Xunit;
 
-// Jobs that change the module's global state run in a child AppDomain: statics are per domain,
+// Tests that change the module's global state run in a child AppDomain: statics are per domain,
 // and unloading it runs the module's exit.
 public unsafe class ModuleTests {
-	static string InChildDomain(CrossAppDomainDelegate job, string applicationBase = null) {
+	static string InChildDomain(CrossAppDomainDelegate test, string applicationBase = null) {
 		AppDomainSetup setup = AppDomain.CurrentDomain.SetupInformation;
 		setup.ApplicationBase = applicationBase ?? setup.ApplicationBase;
 		AppDomain domain = AppDomain.CreateDomain("child", null, setup);
-		domain.DoCallBack(job);
+		domain.DoCallBack(test);
 		string result = (string)domain.GetData("result");
 		AppDomain.Unload(domain);
 		return result;
